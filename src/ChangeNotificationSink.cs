@@ -16,32 +16,32 @@ namespace PCEE4ASL
 
 		public void OnActiveProfileChange(int profileID)
 		{
-			output.WriteLine("changed: active profile {0}", profileID);
+			Program.Print(output, "changed: active profile {0}", profileID);
 		}
 
 		public void OnEnableStateChange(int onElseOff)
 		{
-			output.WriteLine("changed: enable {0}", onElseOff);
+			Program.Print(output, "changed: enable {0}", Program.OnOff(onElseOff));
 		}
 
 		public void OnCustomProfileTableChange()
 		{
-			output.WriteLine("changed: custom profiles");
+			Program.Print(output, "changed: custom profiles");
 		}
 
 		public void OnTechnologyOnElseOffChange(PCEE4APITechnology technology, int onElseOff)
 		{
-			output.WriteLine("changed: {0} {1}", technology, onElseOff);
+			Program.Print(output, "changed: {0} {1}", Program.Name(technology), Program.OnOff(onElseOff));
 		}
 
 		public void OnSimplePatchValueChange(ref PCEE4PatchValueUnion pPatchValue)
 		{
-			output.WriteLine("changed: value {0}", pPatchValue.m_technology);
+			Program.Print(output, "changed: {0} value {1}", Program.Name(pPatchValue.m_technology), Program.Value(pPatchValue));
 		}
 
 		public void OnGraphicEQChange(ref GraphicEQData pGraphicData)
 		{
-			output.WriteLine("changed: graphic EQ {0} bands", pGraphicData.m_bands);
+			Program.Print(output, "changed: graphic EQ gains {0}", Program.Join(pGraphicData.m_gain, (int)pGraphicData.m_bands));
 		}
 	}
 }

@@ -93,7 +93,7 @@ namespace PCEE4ASL
 		/// wide-string entries.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-		public virtual extern void GetProfileTable([In][Out][MarshalAs(UnmanagedType.LPArray, SizeConst = 9, ArraySubType = UnmanagedType.LPWStr, SizeParamIndex = 0)] string[] pwProfileNames);
+		public virtual extern void GetProfileTable([In][Out][MarshalAs(UnmanagedType.LPArray, SizeConst = 9, SizeParamIndex = 0)] IntPtr[] pwProfileNames);
 
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		public virtual extern void SetCustomProfileName([In] int customProfileID, [In][MarshalAs(UnmanagedType.LPWStr)] string pwCustomProfileName);

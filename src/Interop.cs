@@ -135,13 +135,14 @@ namespace PCEE4ASL
         void ToggleFentetiaEnable(out int pFentetiaEnable);
 
         /// <summary>
-        /// The caller supplies a 9-element array. Each slot is marshaled as a wide-string pointer
-        /// and copied back after the call.
+        /// The caller supplies a 9-element array and the engine writes a wide-string pointer into
+        /// each slot. The caller reads each with Marshal.PtrToStringUni and frees it with
+        /// Marshal.FreeCoTaskMem.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetProfileTable(
-            [In][Out][MarshalAs(UnmanagedType.LPArray, SizeConst = 9, ArraySubType = UnmanagedType.LPWStr, SizeParamIndex = 0)]
-				string[] pwProfileNames);
+            [In][Out][MarshalAs(UnmanagedType.LPArray, SizeConst = 9, SizeParamIndex = 0)]
+				IntPtr[] pwProfileNames);
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         void SetCustomProfileName(int customProfileID,
@@ -257,8 +258,8 @@ namespace PCEE4ASL
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetProfileTable(
-            [In][Out][MarshalAs(UnmanagedType.LPArray, SizeConst = 9, ArraySubType = UnmanagedType.LPWStr, SizeParamIndex = 0)]
-				string[] pwProfileNames);
+            [In][Out][MarshalAs(UnmanagedType.LPArray, SizeConst = 9, SizeParamIndex = 0)]
+				IntPtr[] pwProfileNames);
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         void SetCustomProfileName(int customProfileID,
