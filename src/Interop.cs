@@ -13,14 +13,14 @@ namespace PCEE4ASL
     struct PCEE4PatchValueUnion
     {
         public PCEE4APITechnology m_technology;
-        public __MIDL___MIDL_itf_dolbypcee4api_0000_0000_0001 m_values;
+        public PCEE4PatchValues m_values;
     }
     /// <summary>
     /// Every member sits at offset 0, so the union is 4 bytes and writing one member overwrites the
     /// others. Reading a float member after a uint was stored reinterprets the same bits.
     /// </summary>
     [StructLayout(LayoutKind.Explicit, Pack = 4)]
-    struct __MIDL___MIDL_itf_dolbypcee4api_0000_0000_0001
+    struct PCEE4PatchValues
     {
         [FieldOffset(0)]
         public uint m_volumeSlider;
